@@ -258,7 +258,7 @@ namespace JavaFX11_12
             if (Directory.Exists(@"C:\Program Files\Java\jre-10.0.2") == false)
             {
                 Console.WriteLine("Uh oh! JRE 10 is not found!");
-                Console.WriteLine("You can download JRE10 athttps://files.example/java-jre/jre-10.0.2.7z");
+                Console.WriteLine("You can download JRE10 at https://files.example/java-jre/jre-10.0.2.7z");
             }
 
             if (Directory.Exists(@"C:\Program Files\Java\jre-11.0.2") == false)
