@@ -6,6 +6,7 @@ using Xunit;
 namespace JavaFX11_12.Tests;
 
 /// <summary>Runs the built JavaFX11_12.exe under Mono in a terminal, as its users do.</summary>
+[System.Runtime.Versioning.SupportedOSPlatform("linux")]
 public class ProgramTests
 {
     const string Java = @"C:\Program Files\Java\";
