@@ -31,17 +31,7 @@ public class ProgramTests
             Directory.CreateDirectory(Path.Combine(dir, Java + folder));
         var registry = Directory.CreateDirectory(Path.Combine(dir, "registry"));
         var exe = Exe;
-        string command = "script";
-        if (asUser != null)
-        {
-            // The unprivileged user may read the exe and write the registry, so a key it wrote would show.
-            File.SetUnixFileMode(dir, (UnixFileMode)0b111_101_101);
-            exe = Path.Combine(dir, "JavaFX11_12.exe");
-            File.Copy(Exe, exe);
-            registry.UnixFileMode = (UnixFileMode)0b111_111_111;
-            command = "setpriv";
-        }
-        var start = new ProcessStartInfo(command)
+        var start = new ProcessStartInfo("script")
         {
             WorkingDirectory = dir,
             RedirectStandardInput = true,
@@ -49,8 +39,16 @@ public class ProgramTests
             RedirectStandardError = true,
         };
         if (asUser != null)
+        {
+            // The unprivileged user may read the exe and write the registry, so a key it wrote would show.
+            File.SetUnixFileMode(dir, (UnixFileMode)0b111_101_101);
+            exe = Path.Combine(dir, "JavaFX11_12.exe");
+            File.Copy(Exe, exe);
+            registry.UnixFileMode = (UnixFileMode)0b111_111_111;
+            start.FileName = "setpriv";
             foreach (var arg in new[] { "--reuid=" + asUser, "--regid=" + asUser, "--clear-groups", "script" })
                 start.ArgumentList.Add(arg);
+        }
         foreach (var arg in new[] { "-qec", $"mono '{exe}'", "/dev/null" })
             start.ArgumentList.Add(arg);
         start.Environment["MONO_REGISTRY_PATH"] = registry.FullName;
