@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Security.Principal;
 using System.Threading;
 using Microsoft.Win32;
@@ -128,15 +129,11 @@ namespace JavaFX11_12
         
         private static void Javafx10()
         {
-            // %PATH% expands to this process's own path, which is the machine and user paths
-            // merged. The whole result is written back as the machine path, so user entries get
-            // copied in and each run puts the bin folder in front again.
-            string p = Environment.ExpandEnvironmentVariables(@"C:\Program Files\Java\jre-10.0.2\bin;%PATH%");
             string javaPath = Environment.ExpandEnvironmentVariables(@"C:\Program Files\Java\jre-10.0.2\bin");
             // The Machine target writes the system-wide environment and needs administrator
             // rights. Main only calls this after the administrator check has passed. Consoles that
             // are already open keep their old values.
-            Environment.SetEnvironmentVariable("path", p, EnvironmentVariableTarget.Machine);
+            SetMachinePath(javaPath);
             Environment.SetEnvironmentVariable("JAVA_HOME", javaPath, EnvironmentVariableTarget.Machine);
 
 
@@ -178,12 +175,11 @@ namespace JavaFX11_12
         {
             
             string javaPath = Environment.ExpandEnvironmentVariables(@"C:\Program Files\Java\jre-11.0.2\bin");
-            string p = Environment.ExpandEnvironmentVariables(@"C:\Program Files\Java\jre-11.0.2\bin;%PATH%");
 
             
                 
+            SetMachinePath(javaPath);
             Environment.SetEnvironmentVariable("JAVA_HOME", javaPath, EnvironmentVariableTarget.Machine);
-            Environment.SetEnvironmentVariable("path", p, EnvironmentVariableTarget.Machine);
 
 
 
@@ -219,7 +215,7 @@ namespace JavaFX11_12
             string p = Environment.ExpandEnvironmentVariables(@"C:\Program Files\Java\jre12\bin;%PATH%");
             
             
-            Environment.SetEnvironmentVariable("path", p, EnvironmentVariableTarget.Machine);
+            SetMachinePath(@"C:\Program Files\Java\jre12\bin");
             Environment.SetEnvironmentVariable("JAVA_PATH", p, EnvironmentVariableTarget.Machine);
 
 
@@ -253,6 +249,22 @@ namespace JavaFX11_12
 
 
         }
+
+        // Puts the bin folder in front of the machine path. The stored value is read and written
+        // unexpanded, so references such as %SystemRoot% stay and user path entries are not copied
+        // in. The three runtimes' bin folders are taken out first, so only the chosen one is left.
+        // This writes the registry without telling open programs; the Java variable write after it does.
+        private static void SetMachinePath(string bin)
+        {
+            string[] bins = { @"C:\Program Files\Java\jre-10.0.2\bin", @"C:\Program Files\Java\jre-11.0.2\bin", @"C:\Program Files\Java\jre12\bin" };
+            RegistryKey environment = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Session Manager\Environment");
+            List<string> path = new List<string>(((string)environment.GetValue("Path", "", RegistryValueOptions.DoNotExpandEnvironmentNames)).Split(';'));
+            path.RemoveAll(folder => Array.IndexOf(bins, folder) >= 0);
+            path.Insert(0, bin);
+            environment.SetValue("Path", string.Join(";", path), RegistryValueKind.ExpandString);
+            environment.Close();
+        }
+
         private static void JreNotFound()
         {
             if (Directory.Exists(@"C:\Program Files\Java\jre-10.0.2") == false)

@@ -24,12 +24,18 @@ public class ProgramTests
     /// Starts the program in a new working folder that holds only the given runtime folders, writes
     /// all input and closes standard input. Returns the folder and what the program printed.
     /// </summary>
-    static (string Dir, string Output) Run(string input, string[] folders, string? asUser = null)
+    static (string Dir, string Output) Run(string input, string[] folders, string? asUser = null, string? machinePath = null)
     {
         var dir = Directory.CreateTempSubdirectory("javafx11_12-").FullName;
         foreach (var folder in folders)
             Directory.CreateDirectory(Path.Combine(dir, Java + folder));
         var registry = Directory.CreateDirectory(Path.Combine(dir, "registry"));
+        if (machinePath != null)
+        {
+            // The stored machine path, as Mono's registry keeps an expandable string value.
+            Directory.CreateDirectory(Path.GetDirectoryName(MachineEnvironment(dir))!);
+            File.WriteAllText(MachineEnvironment(dir), $"<values>\n<value name=\"Path\"\ntype=\"expand\">{machinePath}</value>\n</values>\n");
+        }
         var exe = Exe;
         var start = new ProcessStartInfo("script")
         {
@@ -52,6 +58,8 @@ public class ProgramTests
         foreach (var arg in new[] { "-qec", $"mono '{exe}'", "/dev/null" })
             start.ArgumentList.Add(arg);
         start.Environment["MONO_REGISTRY_PATH"] = registry.FullName;
+        // Set, so that a machine path read expanded would show.
+        start.Environment["SystemRoot"] = @"C:\Windows";
 
         using var process = Process.Start(start)!;
         var output = process.StandardOutput.ReadToEndAsync();
@@ -72,13 +80,19 @@ public class ProgramTests
         return File.Exists(file) ? File.ReadAllText(file) : "";
     }
 
+    static string MachineEnvironment(string dir) =>
+        Path.Combine(dir, "registry", "LocalMachine", "system", "currentcontrolset", "control", "session manager", "environment", "values.xml");
+
     [Theory]
     [InlineData("jre10", "jre-10.0.2")]
     [InlineData("jre11", "jre-11.0.2")]
     [InlineData("jre12", "jre12")]
     public void AdministratorChoosesRuntime(string choice, string folder)
     {
-        var (dir, output) = Run(choice + "\n\r", new[] { folder });
+        // The user path entries of the process and earlier runtime bin folders stay out of the
+        // machine path, and its variable references stay unexpanded.
+        var (dir, output) = Run(choice + "\n\r", new[] { folder },
+            machinePath: $@"{Java}jre-10.0.2\bin;%SystemRoot%\system32;{Java}jre12\bin");
 
         foreach (var (other, number, address) in Runtimes)
         {
@@ -97,6 +111,7 @@ public class ProgramTests
         var command = $"&quot;{Java}{folder}\\bin\\javaw.exe&quot; -jar &quot;%1&quot; %*";
         Assert.Contains(command, OpenCommand(dir, "jar_auto_file"));
         Assert.Contains(command, OpenCommand(dir, "jarfile"));
+        Assert.Contains($@"type=""expand"">{Java}{folder}\bin;%SystemRoot%\system32</value>", File.ReadAllText(MachineEnvironment(dir)));
     }
 
     [Fact]
