@@ -212,11 +212,11 @@ namespace JavaFX11_12
 
         private static void Javafx12()
         {
-            string p = Environment.ExpandEnvironmentVariables(@"C:\Program Files\Java\jre12\bin;%PATH%");
+            string javaPath = Environment.ExpandEnvironmentVariables(@"C:\Program Files\Java\jre12\bin");
             
             
-            SetMachinePath(@"C:\Program Files\Java\jre12\bin");
-            Environment.SetEnvironmentVariable("JAVA_PATH", p, EnvironmentVariableTarget.Machine);
+            SetMachinePath(javaPath);
+            Environment.SetEnvironmentVariable("JAVA_HOME", javaPath, EnvironmentVariableTarget.Machine);
 
 
 
@@ -253,7 +253,7 @@ namespace JavaFX11_12
         // Puts the bin folder in front of the machine path. The stored value is read and written
         // unexpanded, so references such as %SystemRoot% stay and user path entries are not copied
         // in. The three runtimes' bin folders are taken out first, so only the chosen one is left.
-        // This writes the registry without telling open programs; the Java variable write after it does.
+        // This writes the registry without telling open programs; the JAVA_HOME write after it does.
         private static void SetMachinePath(string bin)
         {
             string[] bins = { @"C:\Program Files\Java\jre-10.0.2\bin", @"C:\Program Files\Java\jre-11.0.2\bin", @"C:\Program Files\Java\jre12\bin" };
