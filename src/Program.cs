@@ -24,7 +24,7 @@ namespace JavaFX11_12
             }
        
 
-            bool i = true;
+            bool asking = true;
             // This runs before the administrator check, so missing runtimes are reported even when
             // the tool will not change anything.
             JreNotFound();
@@ -39,13 +39,13 @@ namespace JavaFX11_12
                 // The prompt repeats until one of the Javafx methods has run. Unknown input or a
                 // missing folder asks again. Matching is exact and case-sensitive, so "JRE11" is
                 // rejected.
-                while (i == true) {
+                while (asking == true) {
                     Console.Write("Do you want to use JRE10, JRE11 or JRE12?");
                     Console.Write(Environment.NewLine + "(Enter jre10, jre11 or jre12): ");
 
-                    string filePath = Console.ReadLine();
+                    string choice = Console.ReadLine();
 
-                    switch (filePath)
+                    switch (choice)
                     {
                         case "jre10":
                             if (Directory.Exists(@"C:\Program Files\Java\jre-10.0.2"))
@@ -54,7 +54,7 @@ namespace JavaFX11_12
                                 UserNote();
                                 Console.WriteLine(Environment.NewLine + @"Setting JRE directory to C:\Program Files\Java\jre-10.0.2");
                                 Javafx10();
-                                i = false;
+                                asking = false;
                             }
                             else Console.WriteLine("JRE-10 was not found!");
                             
@@ -64,7 +64,7 @@ namespace JavaFX11_12
                                 UserMessage();
                                 Console.WriteLine(Environment.NewLine + @"Setting JRE directory to C:\Program Files\Java\jre-11.0.2");
                                 Javafx11();
-                                i = false;
+                                asking = false;
 
                             }
                             else Console.WriteLine("JRE-11 was not found!");
@@ -79,7 +79,7 @@ namespace JavaFX11_12
                                 if (Directory.Exists(@"C:\Program Files\Java\jre12"))
                                 {
                                     Javafx12();
-                                    i = false;
+                                    asking = false;
                                 }
 
                             }
