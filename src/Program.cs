@@ -107,7 +107,7 @@ namespace JavaFX11_12
             if (IsAdministrator() == false)
             {
                 Console.Title = Environment.NewLine + "You didn't run this with administrator privileges";
-                CenterText();
+                NotAdministratorMessage();
                 ContactDeveloper();
                 Console.Read();
             }
@@ -320,7 +320,7 @@ namespace JavaFX11_12
             Console.WriteLine("If you need assistance or want to contact the developer for any reason, email me at: developer@mail.example");
         }
 
-        private static void CenterText()
+        private static void NotAdministratorMessage()
         {
             Console.WriteLine("This program was not run with administrator privileges. Please run this program as Administrator");
         }
